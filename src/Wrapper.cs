@@ -80,7 +80,14 @@ namespace FeatureTrack.AI
             if (_client == null)
                 return;
 
-            _client.TrackException(exception, properties, null);
+            // Send the type name and stack text that a FeatureTrack.AI.Exception carries, not its own type and frames
+            var custom = exception as Exception;
+            if (custom != null)
+                _client.TrackException(new ExceptionTelemetry(
+                    new[] { new ExceptionDetailsInfo(0, -1, custom.Type, custom.Message, true, custom.StackTrace, new Microsoft.ApplicationInsights.DataContracts.StackFrame[0]) },
+                    null, null, properties ?? new Dictionary<string, string>(), new Dictionary<string, double>()));
+            else
+                _client.TrackException(exception, properties, null);
         }
 
         public void TrackPageView(string name)

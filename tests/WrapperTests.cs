@@ -95,6 +95,16 @@ namespace FeatureTrack.AI.Tests
         }
 
         [Fact]
+        public void FeatureTrackExceptionArrivesWithItsTypeNameAndStackText()
+        {
+            NewWrapper().TrackException(new Exception("ValueError", "Traceback: line 1 in foo"), new Dictionary<string, string> { { "Script", "foo.py" } });
+
+            string item = Arrived("\"typeName\":\"ValueError\"");
+            Assert.Contains("\"stack\":\"Traceback: line 1 in foo\"", item);
+            Assert.Contains("\"Script\":\"foo.py\"", item);
+        }
+
+        [Fact]
         public void WithoutDevModeAnEventWaitsForFlush()
         {
             Wrapper wrapper = NewWrapper(false);

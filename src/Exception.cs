@@ -1,5 +1,4 @@
 using System;
-using Microsoft.ApplicationInsights.Extensibility.Implementation;
 
 // Custom exception class that allows to send the exception type and stack trace
 namespace FeatureTrack.AI
